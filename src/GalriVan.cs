@@ -168,9 +168,8 @@ namespace GalriVan
                 Font = new Font("Segoe UI", 9.75f),
                 Location = new Point(PaddingVal, y),
                 Size = new Size(364, 28),
-                Anchor = AnchorStyles.Left | AnchorStyles.Right
+                Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right
             };
-            Controls.Add(_txtPath);
             var btnBrowse = new Button
             {
                 Text = Lang.Get("Install_Browse"),
@@ -185,7 +184,6 @@ namespace GalriVan
                 Font = new Font("Segoe UI", 9f)
             };
             btnBrowse.Click += BtnBrowse_Click;
-            Controls.Add(btnBrowse);
             // The buttons go one PaddingVal below the path row.
             y += _txtPath.Height + PaddingVal;
 
@@ -231,6 +229,10 @@ namespace GalriVan
                 DialogResult = DialogResult.OK
             };
             btnInstall.Click += BtnInstall_Click;
+            // The anchored path row is added once the window has its final size, so the anchors
+            // keep it where it was placed.
+            Controls.Add(_txtPath);
+            Controls.Add(btnBrowse);
             Controls.Add(btnCancel);
             Controls.Add(btnInstall);
             CancelButton = btnCancel;

@@ -82,7 +82,7 @@ namespace GalriVan
             Controls.Add(container);
         }
 
-        private static string GetGameIdFromGame(GameJson? game)
+        internal static string GetGameIdFromGame(GameJson? game)
         {
             // Game id is base_folder with whitespace and slashes trimmed, e.g. "/shard/" gives
             // "shard". Games with an empty id get no row.
@@ -93,7 +93,7 @@ namespace GalriVan
         /// Invalid file-name characters become '_', e.g. "A:B" gives "A_B". A blank name gives
         /// "Game".
         /// </summary>
-        private static string SanitizeFolderName(string name)
+        internal static string SanitizeFolderName(string name)
         {
             if (string.IsNullOrWhiteSpace(name)) return "Game";
             char[] invalid = Path.GetInvalidFileNameChars();
