@@ -25,7 +25,6 @@ namespace GalriVan
         private Label _lblHeader = null!;
         private Button _btnLanguage = null!;
         private Button _btnSettings = null!;
-        private ContextMenuStrip _languageMenu = null!;
         private GradientPanel _pnlBody = null!;
         private Label _lblStatus = null!;
         private GradientProgressBar _progressBar = null!;
@@ -68,17 +67,17 @@ namespace GalriVan
             _btnSettings = CreateHeaderButton();
             _btnSettings.Click += BtnSettings_Click;
             _btnLanguage = CreateHeaderButton();
-            _btnLanguage.Click += (_, _) => _languageMenu.Show(_btnLanguage, new Point(0, _btnLanguage.Height));
+            _btnLanguage.Click += (_, _) => _btnLanguage.ContextMenuStrip.Show(_btnLanguage, new Point(0, _btnLanguage.Height));
             pnlButtons.Controls.Add(_btnSettings);
             pnlButtons.Controls.Add(_btnLanguage);
             pnlHeader.Controls.Add(pnlButtons);
 
-            _languageMenu = new ContextMenuStrip { Renderer = new DarkRoundedMenuRenderer() };
+            _btnLanguage.ContextMenuStrip = new ContextMenuStrip { Renderer = new DarkRoundedMenuRenderer() };
             foreach (var language in Lang.SupportedLanguages)
             {
                 var item = new ToolStripMenuItem(language.Item3 + "  " + language.Item2) { Tag = language.Item1 };
                 item.Click += LanguageItem_Click;
-                _languageMenu.Items.Add(item);
+                _btnLanguage.ContextMenuStrip.Items.Add(item);
             }
 
             _pnlBody = new GradientPanel { Dock = DockStyle.Fill, GradientMode = LinearGradientMode.ForwardDiagonal, AutoScroll = true };
