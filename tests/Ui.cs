@@ -54,7 +54,8 @@ namespace GalriVan.Tests
                     done.Set();
                 }
             });
-            if (!done.Wait(TimeSpan.FromSeconds(60))) throw new TimeoutException("A dialog was left open.");
+            if (!done.Wait(TimeSpan.FromSeconds(60)))
+                throw new TimeoutException("Left open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
 
