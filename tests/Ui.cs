@@ -43,20 +43,41 @@ namespace GalriVan.Tests
         public static void Run(Action body)
         {
             Exception error = null;
+            string leftOpen = null;
             var done = new ManualResetEventSlim();
             Work.Add(() =>
             {
+                // A modal window that no test answers would block every later test: after 30 s
+                // it is described and closed, and this test fails.
+                var started = Stopwatch.StartNew();
+                var watchdog = new System.Windows.Forms.Timer { Interval = 200 };
+                watchdog.Tick += (_, _) =>
+                {
+                    if (started.Elapsed < TimeSpan.FromSeconds(30)) return;
+                    var modal = Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList();
+                    leftOpen = (leftOpen ?? "") + string.Join(", ", modal.Select(f => f.GetType().Name + " " + TextOf(f)));
+                    modal.ForEach(f => f.Close());
+                };
+                watchdog.Start();
                 try { body(); }
                 catch (Exception ex) { error = ex; }
                 finally
                 {
+                    watchdog.Dispose();
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList()) form.Dispose();
                     done.Set();
                 }
             });
-            if (!done.Wait(TimeSpan.FromSeconds(60)))
-                throw new TimeoutException("Left open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
+            if (!done.Wait(TimeSpan.FromSeconds(120))) throw new TimeoutException("The test's forms never returned.");
+            if (!string.IsNullOrEmpty(leftOpen)) throw new TimeoutException("Left open: " + leftOpen);
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        /// <summary>A form's text; Mono's message box keeps its message in msgbox_text.</summary>
+        private static string TextOf(Form form)
+        {
+            var field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            return field != null ? (string)field.GetValue(form) : form.Text;
         }
 
         public static void PumpUntil(Func<bool> done)
@@ -107,10 +128,9 @@ namespace GalriVan.Tests
         public static Func<string> CatchMessage()
         {
             string text = null;
-            // Mono's message box is a form that keeps its text in msgbox_text.
             Answer(f => f.GetType().Name == "MessageBoxForm", f =>
             {
-                text = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                text = TextOf(f);
                 f.Close();
             });
             return () => text;
