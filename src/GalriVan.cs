@@ -225,8 +225,7 @@ namespace GalriVan
                 Font = new Font("Segoe UI", 9.75f, FontStyle.Bold),
                 ForeColor = Color.White,
                 Cursor = Cursors.Hand,
-                BackColor = Color.FromArgb(90, 190, 120),
-                DialogResult = DialogResult.OK
+                BackColor = Color.FromArgb(90, 190, 120)
             };
             btnInstall.Click += BtnInstall_Click;
             // The anchored path row is added once the window has its final size, so the anchors

@@ -135,12 +135,16 @@ namespace GalriVan.Tests
                 server.Add("/shard/game.sh", "#!/bin/sh\n");
                 server.Add("/shard/data/world.txt", "world");
                 string folder = Path.Combine(Ui.NewFolder(), "Shard");
+                bool pathRowFits = false;
                 Ui.Run(() =>
                 {
                     var form = OpenLauncher("Status_ChooseGame");
                     Ui.Answer(f => f is GameInstallPathForm, dialog =>
                     {
                         var box = Ui.All(dialog).OfType<TextBox>().Single();
+                        var browse = Ui.Find<Button>(dialog, Lang.Get("Install_Browse"));
+                        pathRowFits = dialog.ClientRectangle.Contains(browse.Bounds) && box.Right < browse.Left
+                            && box.Top >= Ui.Find<Label>(dialog, Lang.Get("Install_InstallTo")).Bottom;
                         Assert.Equal(Path.Combine(LauncherConfig.GetLauncherBasePath(), "Game shard"), box.Text);
                         box.Text = folder;
                         Ui.Find<Button>(dialog, Lang.Get("Install_ButtonInstall")).PerformClick();
@@ -152,9 +156,43 @@ namespace GalriVan.Tests
                     Assert.Equal(2, bar.Maximum);
                     Assert.Equal(2, bar.Value);
                 });
+                Assert.True(pathRowFits);
                 Assert.Equal("world", File.ReadAllText(Path.Combine(folder, "data", "world.txt")));
                 Assert.True(File.Exists(Path.Combine(folder, "game.sh")));
                 Assert.Equal(folder, LauncherConfig.GetAllGamePaths()["shard"]);
+            }
+        }
+
+        [Fact]
+        public void Install_WithAnEmptyFolder_WarnsAndKeepsTheDialogOpenUntilCancelled()
+        {
+            using (var server = new TestServer())
+            {
+                server.AddGames("shard");
+                string warning = null;
+                bool stayedOpen = false;
+                Ui.Run(() =>
+                {
+                    var form = OpenLauncher("Status_ChooseGame");
+                    Ui.Answer(f => f is GameInstallPathForm, dialog =>
+                    {
+                        Ui.All(dialog).OfType<TextBox>().Single().Text = " ";
+                        var message = Ui.CatchMessage();
+                        // Clicked outside this tick, so the warning's own message loop runs.
+                        dialog.BeginInvoke(new Action(() =>
+                        {
+                            Ui.Find<Button>(dialog, Lang.Get("Install_ButtonInstall")).PerformClick();
+                            warning = message();
+                            stayedOpen = dialog.DialogResult == DialogResult.None;
+                            Ui.Find<Button>(dialog, Lang.Get("Install_ButtonCancel")).PerformClick();
+                        }));
+                    });
+                    Ui.Find<Button>(form, Lang.Get("Button_Install")).PerformClick();
+                    Assert.True(Ui.Has<Button>(form, Lang.Get("Button_Install")));
+                });
+                Assert.Equal(Lang.Get("Msg_SelectFolder"), warning);
+                Assert.True(stayedOpen);
+                Assert.Empty(LauncherConfig.GetAllGamePaths());
             }
         }
 
