@@ -170,7 +170,10 @@ namespace GalriVan.Tests
             lock (_files) _files[path] = Encoding.UTF8.GetBytes(text);
         }
 
-        /// <summary>A games list of one game per base_folder, each with its files under Url + base_folder.</summary>
+        /// <summary>
+        /// Serves a games list of one game per base_folder, its files under Url + base_folder, and
+        /// writes a conf.ini whose GamesUrl points at it.
+        /// </summary>
         public void AddGames(params string[] folders)
         {
             Add("/games.json", "[" + string.Join(",", folders.Select(f =>
