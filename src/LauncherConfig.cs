@@ -43,7 +43,7 @@ namespace GalriVan
         /// </summary>
         public static void SetAllGamePaths(Dictionary<string, string> paths)
         {
-            string confPath = Path.Combine(GetLauncherBasePath(), ConfigFileName);
+            string confPath = ConfPath();
             var lines = File.Exists(confPath) ? new List<string>(File.ReadAllLines(confPath)) : new List<string>();
             int start = lines.FindIndex(l => l.Trim().Equals(GamePathsSection, StringComparison.OrdinalIgnoreCase));
             if (start < 0)
@@ -67,6 +67,11 @@ namespace GalriVan
             File.WriteAllLines(confPath, lines);
         }
 
+        private static string ConfPath()
+        {
+            return Path.Combine(GetLauncherBasePath(), ConfigFileName);
+        }
+
         private static bool IsHeader(string trimmed)
         {
             return trimmed.StartsWith("[") && trimmed.EndsWith("]");
@@ -75,7 +80,7 @@ namespace GalriVan
         /// <summary>Calls onEntry for each "key=value" line of the first section with that header.</summary>
         private static void ReadSection(string header, Action<string, string> onEntry)
         {
-            string confPath = Path.Combine(GetLauncherBasePath(), ConfigFileName);
+            string confPath = ConfPath();
             if (!File.Exists(confPath)) return;
             bool inSection = false;
             foreach (string line in File.ReadAllLines(confPath))
