@@ -197,9 +197,10 @@ namespace GalriVan
                 {
                     string trimmed = line.Trim();
 
-                    // Unlike SaveToConfig, this loop does not stop at the next section header. A
-                    // Language= line in a later section can therefore still be found after
-                    // [General] has been seen, while SaveToConfig would write under [General].
+                    // Like SaveToConfig, this loop stops at the next section header after
+                    // [General], so a Language= line in a later section is never read.
+                    if (inGeneral && trimmed.StartsWith("[") && trimmed.EndsWith("]"))
+                        break;
                     if (trimmed.Equals("[General]", StringComparison.OrdinalIgnoreCase))
                     {
                         inGeneral = true;

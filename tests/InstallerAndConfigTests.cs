@@ -68,7 +68,11 @@ namespace GalriVan.Tests
             Lang.LoadFromConfig(LauncherConfig.GetLauncherBasePath());
             Assert.Equal("ru", Lang.CurrentLanguage);
             Assert.Equal("/games/shard", LauncherConfig.GetAllGamePaths()["shard"]);
+
+            File.WriteAllLines(Ui.ConfPath, new[] { "[General]", "[Other]", "Language=en" });
             Lang.SetLanguage("pt");
+            Lang.LoadFromConfig(LauncherConfig.GetLauncherBasePath());
+            Assert.Equal("pt", Lang.CurrentLanguage);
         }
     }
 }
