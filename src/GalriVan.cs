@@ -88,7 +88,7 @@ namespace GalriVan
         public string available_languages { get; set; }
     }
 
-   public class GameInstallPathForm : Form
+    public class GameInstallPathForm : Form
     {
         private const int Radius = 12;
         private const int PaddingVal = 24;
@@ -132,15 +132,15 @@ namespace GalriVan
                 ForeColor = Color.FromArgb(220, 220, 220),
                 AutoSize = false,
                 Location = new Point(PaddingVal, y),
-                Size = new Size(472, 40),
-                MaximumSize = new Size(472, 0),
+                Size = new Size(MaxWidth - 2 * PaddingVal, 40),
+                MaximumSize = new Size(MaxWidth - 2 * PaddingVal, 0),
                 BackColor = Color.Transparent,
                 AutoEllipsis = true
             };
             using (var g = CreateGraphics())
             {
-                // Measuring against the fixed 472px label width with word breaking gives the
-                // wrapped height. 472 is MaxWidth 520 minus PaddingVal on both sides.
+                // Measuring against the fixed label width (MaxWidth minus PaddingVal on both sides)
+                // with word breaking gives the wrapped height.
                 var sz = TextRenderer.MeasureText(g, desc, lblDesc.Font, new Size(lblDesc.Width, int.MaxValue), TextFormatFlags.WordBreak);
                 // Height is capped at 80px, about four lines. Longer descriptions are cut off and
                 // shown with an ellipsis. The extra 4px leaves room for descenders.
@@ -283,9 +283,8 @@ namespace GalriVan
             if (Width <= 0 || Height <= 0) return;
             using (var path = new GraphicsPath())
             {
-                // The arc diameter is PaddingVal, so the corner radius is 12px, the same as
-                // Radius.
-                int d = PaddingVal;
+                // Each corner arc has a diameter of twice Radius.
+                int d = Radius * 2;
                 path.AddArc(0, 0, d, d, 180, 90);
                 path.AddArc(Width - d, 0, d, d, 270, 90);
                 path.AddArc(Width - d, Height - d, d, d, 0, 90);
