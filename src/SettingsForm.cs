@@ -36,7 +36,7 @@ namespace GalriVan
             MinimizeBox = false;
             MaximizeBox = false;
 
-            var container = new System.Windows.Forms.Panel { Dock = DockStyle.Fill, AutoScroll = true, Padding = new Padding(20) };
+            var container = new Panel { Dock = DockStyle.Fill, AutoScroll = true, Padding = new Padding(20) };
 
             int y = 20;
             var gamePathsDict = LauncherConfig.GetAllGamePaths();
@@ -100,7 +100,7 @@ namespace GalriVan
             var sb = new StringBuilder(name.Length);
             foreach (char c in name)
                 sb.Append(Array.IndexOf(invalid, c) >= 0 ? '_' : c);
-            return sb.ToString().Trim() ?? "Game";
+            return sb.ToString().Trim();
         }
 
         private void BtnBrowse_Click(object? sender, EventArgs e)
